@@ -1,0 +1,7 @@
+namespace GALSAREN.StatisticTypes
+{
+    public interface IFileReader
+    {
+        string ReadAllText(string path);
+    }
+}
