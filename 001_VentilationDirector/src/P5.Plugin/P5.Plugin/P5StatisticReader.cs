@@ -124,7 +124,7 @@ namespace Elvifen.P5.Plugin.Statistic
             if (_deviceType != null) SetDeviceType(_deviceType);
 
             // per call, by newer plugings
-            _calculationOption = CalculationOption.AllData;
+            _calculationOption = CalculationOption.All;
 
             var buffer = statisticFileStream.ToArray();
 
@@ -173,7 +173,7 @@ namespace Elvifen.P5.Plugin.Statistic
 
         private DateTime? AdjustStartTherapyDay(DateTime date)
         {
-            if (_dayDefinition == TherapyDay.Calendar)
+            if (_dayDefinition == TherapyDay.From0To24)
             {
                 return date.Date;
             }
@@ -184,7 +184,7 @@ namespace Elvifen.P5.Plugin.Statistic
 
         private DateTime? AdjustToEndTherapyDay(DateTime date)
         {
-            if (_dayDefinition == TherapyDay.Calendar)
+            if (_dayDefinition == TherapyDay.From0To24)
             {
                 return date.Hour == 12 ? date.Date.AddHours(-12) : date.Date.AddDays(-1);
             }
@@ -195,7 +195,7 @@ namespace Elvifen.P5.Plugin.Statistic
 
         private DateTime AdjustOnlyDay(DateTime date)
         {
-            if (_dayDefinition == TherapyDay.Calendar)
+            if (_dayDefinition == TherapyDay.From0To24)
             {
                 return date;
             }
@@ -667,7 +667,7 @@ namespace Elvifen.P5.Plugin.Statistic
 
         private DateTime AlignDate(DateTime date)
         {
-            if (_dayDefinition == TherapyDay.Calendar) return date.Date;
+            if (_dayDefinition == TherapyDay.From0To24) return date.Date;
             return date.Date.AddHours(12);
         }
         #endregion

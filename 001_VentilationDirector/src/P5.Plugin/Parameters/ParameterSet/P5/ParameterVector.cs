@@ -287,7 +287,7 @@ namespace Elvifen.P5.Plugin.Parameters
             ResultVariant rv = GetP5InternalResultVariant(parameterId, value);
 
             SpecialValue internalSpecialValue = LibParam.config_specialValueFromValue(_handle, parameterId, ref rv);
-            if (internalSpecialValue != SpecialValue.Empty)
+            if (internalSpecialValue != SpecialValue.None)
             {
                 return parameterId + "_" + internalSpecialValue.ToString();
             }
@@ -333,7 +333,7 @@ namespace Elvifen.P5.Plugin.Parameters
                             apiObjectClassEnumText = TryGetNameFromEnum<P5InternalSpecialValues.HoseSystem>(value);
                             break;
                         case ResultVariantType.Language:
-                            apiObjectClassEnumText = TryGetNameFromEnum<P5InternalSpecialValues.HoseSystem>(value);
+                            apiObjectClassEnumText = TryGetNameFromEnum<P5InternalSpecialValues.Language>(value);
                             break;
                         case ResultVariantType.PatientType:
                             apiObjectClassEnumText = TryGetNameFromEnum<P5InternalSpecialValues.PatientType>(value);

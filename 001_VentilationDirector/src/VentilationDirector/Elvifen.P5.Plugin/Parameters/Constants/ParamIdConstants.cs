@@ -126,6 +126,8 @@ namespace Elvifen.P5.Plugin.Parameters.Constants
         Luisa,
         LuisaHft,
         LuisaUs,
+        Amadeus,
+        Marco,
     }
 
     [ExcludeFromCodeCoverage]
