@@ -21,6 +21,7 @@ typedef struct { unsigned year, month, day, hour, minute, second; } DateTime;
 
 typedef struct {
     sqlite3 *db;
+    int product;                /* DeviceProductType */
 } Handle;
 
 void *createHandle(void)
@@ -78,4 +79,14 @@ int statistic_recordingPeriod(Handle *h, DateTime *start, DateTime *end)
         && parseDateTime(sqlite3_column_text(stmt, 1), end);
     sqlite3_finalize(stmt);
     return ok;
+}
+
+int config_deviceProductType(Handle *h)
+{
+    return h->product;
+}
+
+void config_setDeviceProductType(Handle *h, int product)
+{
+    h->product = product;
 }
