@@ -68,7 +68,7 @@ int loadDb(Handle *h, const unsigned char *buffer, int size)
     return 1;
 }
 
-/* Prepares sql with its arguments, typed by the letters of types: s text, i int.
+/* Prepares sql with its arguments, typed by the letters of types: s text, i int, l long long.
    NULL when there is no database or the sql fails. */
 static sqlite3_stmt *query(Handle *h, const char *sql, const char *types, ...)
 {
@@ -78,6 +78,7 @@ static sqlite3_stmt *query(Handle *h, const char *sql, const char *types, ...)
     va_start(args, types);
     for (int i = 0; types[i]; i++) {
         if (types[i] == 's') sqlite3_bind_text(stmt, i + 1, va_arg(args, const char *), -1, SQLITE_TRANSIENT);
+        else if (types[i] == 'l') sqlite3_bind_int64(stmt, i + 1, va_arg(args, long long));
         else sqlite3_bind_int(stmt, i + 1, va_arg(args, int));
     }
     va_end(args);
@@ -210,4 +211,24 @@ int statistic_bestCompliancePeriod(Handle *h, int days, unsigned option, unsigne
 int statistic_config(Handle *h, int product, char *buffer, int size)
 {
     return writeFirst(query(h, "SELECT json FROM config ORDER BY time DESC LIMIT 1", ""), buffer, size);
+}
+
+/* The window [timepoint, timepoint + duration), given in nanoseconds since 1970-01-01, as parameters 1 and 2. */
+#define WINDOW(column) column " >= strftime('%Y-%m-%dT%H:%M:%S', ?1 / 1000000000, 'unixepoch') AND " \
+    column " < strftime('%Y-%m-%dT%H:%M:%S', (?1 + ?2) / 1000000000, 'unixepoch')"
+
+/* {"events":[{"id":1,"type":"Apnea","state":"start","time":"…"}]}: the starts and ends in the window. */
+int history_events(Handle *h, long long timepoint, long long duration, char *buffer, int size)
+{
+    return writeFirst(query(h, "SELECT json_object('events', json_group_array(json_object('id', id, 'type', type, "
+        "'state', state, 'time', time))) FROM (SELECT * FROM events WHERE " WINDOW("time") " ORDER BY time)", "ll",
+        timepoint, duration), buffer, size);
+}
+
+/* {"alarms":[{"id":1,"type":"…","begin":"…","end":"…"}]}: the alarms that begin in the window. */
+int history_alarms(Handle *h, long long timepoint, long long duration, char *buffer, int size)
+{
+    return writeFirst(query(h, "SELECT json_object('alarms', json_group_array(json_object('id', id, 'type', type, "
+        "'begin', begin, 'end', end))) FROM (SELECT * FROM alarms WHERE " WINDOW("begin") " ORDER BY begin)", "ll",
+        timepoint, duration), buffer, size);
 }
