@@ -117,18 +117,18 @@ void freeHandle(Handle *h)
 int loadDb(Handle *h, const unsigned char *buffer, int size)
 {
     sqlite3_close(h->db);
-    h->db = NULL;
-    unsigned char *copy = sqlite3_malloc(size);
-    if (sqlite3_open(":memory:", &h->db) != SQLITE_OK || !copy) return 0;
-    memcpy(copy, buffer, size);
-    if (sqlite3_deserialize(h->db, "main", copy, size, size,
-            SQLITE_DESERIALIZE_FREEONCLOSE | SQLITE_DESERIALIZE_RESIZEABLE) != SQLITE_OK
-        || sqlite3_exec(h->db, "SELECT count(*) FROM sqlite_master", NULL, NULL, NULL) != SQLITE_OK) {
+    unsigned char *copy = NULL;
+    int ok = sqlite3_open(":memory:", &h->db) == SQLITE_OK && size > 0 && (copy = sqlite3_malloc(size)) != NULL;
+    if (ok) memcpy(copy, buffer, size);
+    /* The database frees the copy on close, also when the bytes are not a database. */
+    ok = ok && sqlite3_deserialize(h->db, "main", copy, size, size,
+            SQLITE_DESERIALIZE_FREEONCLOSE | SQLITE_DESERIALIZE_RESIZEABLE) == SQLITE_OK
+        && sqlite3_exec(h->db, "SELECT count(*) FROM sqlite_master", NULL, NULL, NULL) == SQLITE_OK;
+    if (!ok) {
         sqlite3_close(h->db);
         h->db = NULL;
-        return 0;
     }
-    return 1;
+    return ok;
 }
 
 /* Prepares sql with its arguments, typed by the letters of types: s text, i int, l long long.

@@ -33,6 +33,17 @@ namespace Elvifen.P5.Plugin.Tests
         }
 
         [Fact]
+        public void FileThatIsNoDatabaseHasNoTherapyDays()
+        {
+            var reader = TestHost.Create<IStatisticReader>();
+
+            reader.Init(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "yearfile.sql"));
+
+            Assert.Null(reader.GetFirstDay());
+            Assert.Empty(reader.GetTherapyRecords());
+        }
+
+        [Fact]
         public void SelectsPeriodByDateListLastDaysAndFirstLastDayWithCalculationOption()
         {
             var reader = Open(TherapyDay.From0To24);
