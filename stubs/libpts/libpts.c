@@ -212,15 +212,16 @@ void statistic_selectPeriod(Handle *h, const DateTime *start, const DateTime *en
 #define SELECTED_SESSION "(?1 = '' OR begin >= ?1) AND (?2 = '' OR begin < ?2)"
 #define SELECTED_DAY "(?1 = '' OR day >= substr(?1, 1, 10)) AND (?2 = '' OR day < substr(?2, 1, 10))"
 #define PROGRAM_AND_OPTION "(?3 = 0 OR program = ?3) AND (?4 = 0 OR hft = ?4 - 1)"
-/* Minutes of therapy of a day: the sessions that begin on that day. */
-#define DAY_MINUTES(day) "(SELECT coalesce(sum(duration), 0) / 60 FROM therapy WHERE date(begin) = " day ")"
+/* Minutes of therapy of a day: the sessions that begin on that day (and meet the further condition). */
+#define DAY_MINUTES(day, condition) \
+    "(SELECT coalesce(sum(duration), 0) / 60 FROM therapy WHERE date(begin) = " day condition ")"
 
 /* Mean of the id's day values in the selection; with a threshold, only of the days whose therapy
    reaches threshold minutes. False when there is no such value. */
 int statistic_value(Handle *h, int id, int program, unsigned option, unsigned threshold, ResultVariant *result)
 {
     sqlite3_stmt *stmt = query(h, "SELECT avg(value) FROM statistic WHERE " SELECTED_DAY " AND " PROGRAM_AND_OPTION
-        " AND id = ?5 AND (?6 = 0 OR " DAY_MINUTES("day") " >= ?6)", "ssiiii",
+        " AND id = ?5 AND (?6 = 0 OR " DAY_MINUTES("day", "") " >= ?6)", "ssiiii",
         h->start, h->end, program, (int)option, id, (int)threshold);
     int ok = stmt && sqlite3_step(stmt) == SQLITE_ROW && sqlite3_column_type(stmt, 0) != SQLITE_NULL;
     if (ok) {
@@ -257,8 +258,7 @@ int statistic_bestCompliancePeriod(Handle *h, int days, unsigned option, unsigne
     sqlite3_stmt *stmt = query(h,
         "WITH RECURSIVE d(day) AS (SELECT date(min(begin)) FROM therapy UNION ALL "
         "  SELECT date(day, '+1 day') FROM d WHERE day < (SELECT date(max(begin)) FROM therapy)), "
-        "m(day, ok) AS (SELECT day, (SELECT coalesce(sum(duration), 0) / 60 FROM therapy "
-        "  WHERE date(begin) = d.day AND (?2 = 0 OR hft = ?2 - 1)) >= ?3 FROM d), "
+        "m(day, ok) AS (SELECT day, " DAY_MINUTES("d.day", " AND (?2 = 0 OR hft = ?2 - 1)") " >= ?3 FROM d), "
         "p(first, last) AS (SELECT day, date(day, '+' || (?1 - 1) || ' days') FROM m) "
         "SELECT first || 'T00:00:00', last || 'T00:00:00' FROM p WHERE last <= (SELECT max(day) FROM m) "
         "ORDER BY (SELECT sum(ok) FROM m WHERE day BETWEEN first AND last) DESC, first LIMIT 1",
