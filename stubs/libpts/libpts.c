@@ -171,11 +171,12 @@ static int parseDateTime(const unsigned char *text, DateTime *dt)
         &dt->year, &dt->month, &dt->day, &dt->hour, &dt->minute, &dt->second) == 6;
 }
 
-/* First begin and last end of the therapy sessions. */
+/* Calendar-day boundaries of the recording: 00:00 of the first session's begin day, and 00:00 of the day
+   after the last session's begin day (an exclusive end, which the plug-in maps to therapy days). */
 int statistic_recordingPeriod(Handle *h, DateTime *start, DateTime *end)
 {
-    sqlite3_stmt *stmt = query(h, "SELECT min(begin), "
-        "max(strftime('%Y-%m-%dT%H:%M:%S', begin, '+' || duration || ' seconds')) FROM therapy", "");
+    sqlite3_stmt *stmt = query(h, "SELECT date(min(begin)) || 'T00:00:00', "
+        "date(max(begin), '+1 day') || 'T00:00:00' FROM therapy", "");
     int ok = stmt && sqlite3_step(stmt) == SQLITE_ROW
         && parseDateTime(sqlite3_column_text(stmt, 0), start)
         && parseDateTime(sqlite3_column_text(stmt, 1), end);

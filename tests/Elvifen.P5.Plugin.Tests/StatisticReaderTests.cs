@@ -33,6 +33,19 @@ namespace Elvifen.P5.Plugin.Tests
         }
 
         [Fact]
+        public void LastSessionBeginningAfterMidnightGivesItsDayAsLastDayUnder0To24()
+        {
+            var reader = TestHost.Create<IStatisticReader>();
+            ((ITherapyDaySelectable)reader).SelectTherapyDay(TherapyDay.From0To24);
+            reader.Init(TestHost.AfterMidnightDatabase);
+
+            var lastDay = new DateTime(2026, 6, 16);
+            Assert.Equal(lastDay, reader.GetLastDay());
+            Assert.Contains(reader.GetTherapyRecords(), r => r.Start == lastDay.AddMinutes(10));
+            Assert.Contains(lastDay, reader.GetUsedDays());
+        }
+
+        [Fact]
         public void FileThatIsNoDatabaseHasNoTherapyDays()
         {
             var reader = TestHost.Create<IStatisticReader>();

@@ -20,6 +20,8 @@ namespace Elvifen.P5.Plugin.Tests
 
         public static string Archive => Path.Combine(Folder.Value, "year.7z");
 
+        public static string AfterMidnightDatabase => Path.Combine(Folder.Value, "after-midnight.sqlite");
+
         public static T Create<T>()
         {
             var type = typeof(P5StatisticReader).Assembly.GetTypes()
@@ -31,8 +33,9 @@ namespace Elvifen.P5.Plugin.Tests
         {
             var folder = Path.Combine(Path.GetTempPath(), "p5-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            var script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "yearfile.sql");
-            Run(folder, "sqlite3", $"database.sqlite \".read '{script}'\"");
+            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+            Run(folder, "sqlite3", $"database.sqlite \".read '{Path.Combine(data, "yearfile.sql")}'\"");
+            Run(folder, "sqlite3", $"after-midnight.sqlite \".read '{Path.Combine(data, "after-midnight.sql")}'\"");
             Run(folder, "7z", $"a -p{Password} year.7z database.sqlite");
             return folder;
         }
