@@ -65,8 +65,13 @@ namespace PluginHost
             if (!Plugins.TryGetValue(pluginName, out var plugin))
                 throw new ArgumentException($"no plug-in '{pluginName}'");
 
+            // A generic method is named with one type argument, e.g. GetParameterValue<System.String>.
+            var name = methodName.Split('<')[0];
+            var typeArgument = name == methodName ? null : Type.GetType(methodName.Substring(name.Length + 1).TrimEnd('>'), true);
             var methods = plugin.GetType().GetInterfaces().SelectMany(i => i.GetMethods())
-                .Where(m => m.Name == methodName && !m.IsGenericMethodDefinition && m.GetParameters().Length == args.Length);
+                .Where(m => m.Name == name && m.IsGenericMethodDefinition == (typeArgument != null) && m.GetParameters().Length == args.Length)
+                .Select(m => typeArgument == null ? m : m.MakeGenericMethod(typeArgument))
+                .OrderBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string))); // a string takes any word
             foreach (var method in methods)
             {
                 object[] values;
