@@ -35,9 +35,7 @@ namespace Elvifen.P5.Plugin.Tests
         [Fact]
         public void LastSessionBeginningAfterMidnightGivesItsDayAsLastDayUnder0To24()
         {
-            var reader = TestHost.Create<IStatisticReader>();
-            ((ITherapyDaySelectable)reader).SelectTherapyDay(TherapyDay.From0To24);
-            reader.Init(TestHost.AfterMidnightDatabase);
+            var reader = Open(TherapyDay.From0To24, TestHost.AfterMidnightDatabase);
 
             var lastDay = new DateTime(2026, 6, 16);
             Assert.Equal(lastDay, reader.GetLastDay());
@@ -162,11 +160,11 @@ namespace Elvifen.P5.Plugin.Tests
             Assert.Equal("DEBUG", host.LogLevel);
         }
 
-        private static IStatisticReader Open(TherapyDay dayDefinition)
+        private static IStatisticReader Open(TherapyDay dayDefinition, string yearFile = null)
         {
             var reader = TestHost.Create<IStatisticReader>();
             ((ITherapyDaySelectable)reader).SelectTherapyDay(dayDefinition);
-            reader.Init(TestHost.Database);
+            reader.Init(yearFile ?? TestHost.Database);
             return reader;
         }
     }
