@@ -31,6 +31,7 @@ namespace Elvifen.P5.Plugin.Tests
             Assert.Contains("ipap", vector.GetAllAvailableParameters());
             Assert.True(vector.ParameterExists("ipap"));
             Assert.False(vector.ParameterExists("nonsense"));
+            Assert.False(vector.IsReadonly("ipap"));
             Assert.Equal(0, vector.GetParameterId("ActiveProgram"));
             Assert.Equal("TherapyMode", vector.GetParameterName(vector.GetParameterId("TherapyMode")));
             Assert.Equal(typeof(float), vector.GetParameterType("ipap"));

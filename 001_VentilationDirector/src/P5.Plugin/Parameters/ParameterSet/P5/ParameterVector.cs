@@ -390,7 +390,7 @@ namespace Elvifen.P5.Plugin.Parameters
 
         public bool IsReadonly(string id)
         {
-            return LibParam.config_isEnabled(_handle, id); // Identical to PTSLab
+            return !LibParam.config_isEnabled(_handle, id); // Identical to PTSLab
         }
 
         public bool IsVisible(string id)
