@@ -293,8 +293,8 @@ namespace Elvifen.P5.Plugin.Parameters
             }
             else
             {
-                ResultVariant t1 = new ResultVariant();
-                LibParam.config_value(_handle, parameterId, ref t1);
+                ResultVariant variant = new ResultVariant();
+                LibParam.config_value(_handle, parameterId, ref variant);
 
                 string apiObjectClassEnumText = null;
 
@@ -308,7 +308,7 @@ namespace Elvifen.P5.Plugin.Parameters
                 }
                 else
                 {
-                    switch (t1.TypeValue)
+                    switch (variant.TypeValue)
                     {
                         case ResultVariantType.Invalid:
                         case ResultVariantType.ExpRamp:
@@ -457,7 +457,7 @@ namespace Elvifen.P5.Plugin.Parameters
             for (int i = 0; i < count; i++)
             {
                 ResultVariant result = new ResultVariant();
-                var availability = LibParam.config_valueOfIndex(_handle, parameterId, i, ref result);
+                LibParam.config_valueOfIndex(_handle, parameterId, i, ref result);
 
                 if (IsSpecialValue(parameterId, result.IntValue))
                     return true;
@@ -588,7 +588,7 @@ namespace Elvifen.P5.Plugin.Parameters
             for (int i = 0; i < count; i++)
             {
                 ResultVariant result = new ResultVariant();
-                var ava = LibParam.config_valueOfIndex(_handle, parameterName, i, ref result);
+                LibParam.config_valueOfIndex(_handle, parameterName, i, ref result);
 
                 var digits = MathHelper.GetDigits(result.FloatValue, 0);
                 if (digits > retMax)
@@ -654,17 +654,17 @@ namespace Elvifen.P5.Plugin.Parameters
 
         public Type GetParameterType(string parameterName)
         {
-            ResultVariant t1 = new ResultVariant();
-            var ret = LibParam.config_value(_handle, parameterName, ref t1);
+            ResultVariant variant = new ResultVariant();
+            var ret = LibParam.config_value(_handle, parameterName, ref variant);
             if (ret)
             {
-                if (t1.TypeValue == ResultVariantType.String)
+                if (variant.TypeValue == ResultVariantType.String)
                     return typeof(string);
-                if (t1.TypeValue == ResultVariantType.UInt32)
+                if (variant.TypeValue == ResultVariantType.UInt32)
                     return typeof(uint);
-                if (t1.TypeValue == ResultVariantType.Float)
+                if (variant.TypeValue == ResultVariantType.Float)
                     return typeof(float);
-                if (t1.TypeValue == ResultVariantType.Bool)
+                if (variant.TypeValue == ResultVariantType.Bool)
                     return typeof(bool);
                 return typeof(int);
             }
@@ -674,44 +674,44 @@ namespace Elvifen.P5.Plugin.Parameters
 
         public T GetParameterValue<T>(string parameterName)
         {
-            ResultVariant t1 = new ResultVariant();
-            var ret = LibParam.config_value(_handle, parameterName, ref t1);
+            ResultVariant variant = new ResultVariant();
+            var ret = LibParam.config_value(_handle, parameterName, ref variant);
             if (ret)
             {
                 if (typeof(T) == typeof(string))
                 {
-                    if (t1.TypeValue != ResultVariantType.String)
+                    if (variant.TypeValue != ResultVariantType.String)
                     {
-                        throw new InvalidOperationException($"Type missmatch. PTS expects string, got {t1.TypeValue}");
+                        throw new InvalidOperationException($"Type missmatch. PTS expects string, got {variant.TypeValue}");
                     }
 
-                    return (T)(object)t1.StringValue;
+                    return (T)(object)variant.StringValue;
                 }
 
                 if (typeof(T) == typeof(int))
                 {
-                    if (t1.TypeValue == ResultVariantType.Float)
+                    if (variant.TypeValue == ResultVariantType.Float)
                     {
                         var scale = GetScale(parameterName);
-                        return (T)(object)(int)Math.Round(t1.FloatValue * scale);
+                        return (T)(object)(int)Math.Round(variant.FloatValue * scale);
                     }
 
-                    if (t1.TypeValue == ResultVariantType.Int32)
+                    if (variant.TypeValue == ResultVariantType.Int32)
                     {
-                        return (T)(object)t1.IntValue;
+                        return (T)(object)variant.IntValue;
                     }
 
-                    if (t1.TypeValue == ResultVariantType.UInt32)
+                    if (variant.TypeValue == ResultVariantType.UInt32)
                     {
-                        return (T)(object)t1.IntValue;
+                        return (T)(object)variant.IntValue;
                     }
 
-                    if (t1.TypeValue == ResultVariantType.Bool)
+                    if (variant.TypeValue == ResultVariantType.Bool)
                     {
-                        return (T)(t1.BoolValue == 0 ? (object)0 : (object)1);
+                        return (T)(variant.BoolValue == 0 ? (object)0 : (object)1);
                     }
 
-                    return (T)(object)t1.IntValue;
+                    return (T)(object)variant.IntValue;
                 }
 
                 throw new InvalidOperationException("We expect PTS / PTSlab to always use int as type as previously. Mapping is done internally on this shared component.");
@@ -749,9 +749,9 @@ namespace Elvifen.P5.Plugin.Parameters
         /// </summary>
         private ResultVariantType GetP5InternalResultVariantType(string parameterName)
         {
-            ResultVariant t1 = new ResultVariant();
-            var ret = LibParam.config_value(_handle, parameterName, ref t1);
-            return t1.TypeValue;
+            ResultVariant variant = new ResultVariant();
+            LibParam.config_value(_handle, parameterName, ref variant);
+            return variant.TypeValue;
         }
 
         private ResultVariant GetP5InternalResultVariant(string parameterName, int parameterValue)
@@ -763,7 +763,7 @@ namespace Elvifen.P5.Plugin.Parameters
             if (t == ResultVariantType.Float)
             {
                 var scale = GetScale(parameterName);
-                rv = new ResultVariant() { TypeValue = ResultVariantType.Float, FloatValue = (float)parameterValue / (float)scale };
+                rv = new ResultVariant() { TypeValue = ResultVariantType.Float, FloatValue = (float)parameterValue / scale };
             }
             else if (t == ResultVariantType.UInt32)
             {
