@@ -262,14 +262,14 @@ namespace Elvifen.P5.Plugin.Statistic
         {
             var stat = (StatisticId)id;
 
-            var flag = (UInt32)(complianceLimit <= 0 ? 0 : complianceLimit);
+            var threshold = (UInt32)(complianceLimit <= 0 ? 0 : complianceLimit);
 
             var result = new Constants.ResultVariant();
 
             try
             {
-                Logger.Debug($"[{_handle} statistic_value( {stat}, {programId}, {calculationOption} {flag} out ref )", true);
-                var success = LibStat.statistic_value(_handle, stat, programId, calculationOption, flag, ref result);
+                Logger.Debug($"[{_handle} statistic_value( {stat}, {programId}, {calculationOption} {threshold} out ref )", true);
+                var success = LibStat.statistic_value(_handle, stat, programId, calculationOption, threshold, ref result);
                 if (!success) return new StatisticValue { State = -6, Value = -6 };
             }
             catch (Exception e)
@@ -291,18 +291,18 @@ namespace Elvifen.P5.Plugin.Statistic
 
         public List<DateTime> GetDaysWithIndex(int id, int limitForId, int compareMethod, double valueToCompare, string mode, Program programId)
         {
-            var hint = new StringBuilder(BufferSize);
+            var buffer = new StringBuilder(BufferSize);
 
-            var daysFlag = (UInt32)valueToCompare + 1;
+            var threshold = (UInt32)valueToCompare + 1;
 
             try
             {
-                var maxNumberOfDays = LibStat.statistic_usageDays(_handle, (StatisticId)id, programId, _calculationOption, daysFlag, hint, BufferSize);
+                var maxNumberOfDays = LibStat.statistic_usageDays(_handle, (StatisticId)id, programId, _calculationOption, threshold, buffer, BufferSize);
 
                 if (maxNumberOfDays > BufferSize)
                 {
-                    hint = new StringBuilder(maxNumberOfDays);
-                    LibStat.statistic_usageDays(_handle, (StatisticId)id, programId, _calculationOption, daysFlag, hint, maxNumberOfDays);
+                    buffer = new StringBuilder(maxNumberOfDays);
+                    LibStat.statistic_usageDays(_handle, (StatisticId)id, programId, _calculationOption, threshold, buffer, maxNumberOfDays);
                 }
 
                 if (maxNumberOfDays == 0)
@@ -322,8 +322,8 @@ namespace Elvifen.P5.Plugin.Statistic
                 return new List<DateTime>();
             }
 
-            var hintContent = JArray.Parse(hint.ToString());
-            var dates = hintContent.Select(r => DateTime.Parse(r.ToString())).ToList();
+            var json = JArray.Parse(buffer.ToString());
+            var dates = json.Select(r => DateTime.Parse(r.ToString())).ToList();
             return dates;
         }
 
@@ -433,19 +433,19 @@ namespace Elvifen.P5.Plugin.Statistic
 
         public StatisticParameterSet GetLastParameters(List<DateTime> dateRange, string mode)
         {
-            var hint = new StringBuilder(BufferSize);
+            var buffer = new StringBuilder(BufferSize);
 
             Logger.Debug($"[{_handle} calling history_config_json({DeviceTypeMapper.Map(_deviceType, DeviceProductType.Luisa)}, [buffer], {BufferSize})", true);
             try
             {
                 var maxNumberOfElements = LibHistory.statistic_config(_handle, 
-                    DeviceTypeMapper.Map(_deviceType, DeviceProductType.Luisa), hint, BufferSize);
+                    DeviceTypeMapper.Map(_deviceType, DeviceProductType.Luisa), buffer, BufferSize);
 
                 if (maxNumberOfElements > BufferSize)
                 {
-                    hint = new StringBuilder(maxNumberOfElements);
+                    buffer = new StringBuilder(maxNumberOfElements);
                     maxNumberOfElements = LibHistory.statistic_config(_handle, 
-                    DeviceTypeMapper.Map(_deviceType, DeviceProductType.Luisa), hint, maxNumberOfElements);
+                    DeviceTypeMapper.Map(_deviceType, DeviceProductType.Luisa), buffer, maxNumberOfElements);
                 }
 
                 if (maxNumberOfElements == 0)
@@ -467,7 +467,7 @@ namespace Elvifen.P5.Plugin.Statistic
 
             var parameterSet = new StatisticParameterSet
             {
-                Parameters = hint.ToString(),
+                Parameters = buffer.ToString(),
                 DcmVersion = GetModuleVersion().ToString(3),
 
                 DeviceType = _deviceType,
@@ -505,18 +505,17 @@ namespace Elvifen.P5.Plugin.Statistic
 
         public List<TherapyRecord> GetTherapyRecords()
         {
-            var hint = new StringBuilder(BufferSize);
-            JArray hintContent;
+            var buffer = new StringBuilder(BufferSize);
 
             try
             {
                 if (_currentSelection == null) SelectData(GetFirstDay().Value, GetLastDay().Value);
-                var maxNumberOfElements = LibStat.statistic_therapyPeriods(_handle, hint, BufferSize);
+                var maxNumberOfElements = LibStat.statistic_therapyPeriods(_handle, buffer, BufferSize);
 
                 if (maxNumberOfElements > BufferSize)
                 {
-                    hint = new StringBuilder(maxNumberOfElements);
-                    maxNumberOfElements = LibStat.statistic_therapyPeriods(_handle, hint, maxNumberOfElements);
+                    buffer = new StringBuilder(maxNumberOfElements);
+                    maxNumberOfElements = LibStat.statistic_therapyPeriods(_handle, buffer, maxNumberOfElements);
                 }
 
                 if (maxNumberOfElements == 0)
@@ -536,8 +535,8 @@ namespace Elvifen.P5.Plugin.Statistic
                 return new List<TherapyRecord>();
             }
 
-            hintContent = JArray.Parse(hint.ToString());
-            var therapyRecords = hintContent.Select(r => new TherapyRecord
+            var json = JArray.Parse(buffer.ToString());
+            var therapyRecords = json.Select(r => new TherapyRecord
                 {
                     Mode = "P" + r["program"].ToObject<string>(),
                     Start = AdjustOnlyDay(r["begin"].ToObject<DateTime>()),
