@@ -20,6 +20,7 @@ namespace Elvifen.P5.Plugin.Statistic
     using Parameters.Constants;
     using DeviceProductType = Parameters.Constants.DeviceProductType;
     using CalculationOption = GALSAREN.Plugin.Statistic.V2.CalculationOption;
+    using ValueState = GALSAREN.StatisticTypes.Enums.ValueState;
 
     [PluginMetadata(Version="1.0.1", InterfaceVersion=1, AcceptanceVersion="1.2")]
     [Export(typeof(IStatisticReader))]
@@ -270,7 +271,7 @@ namespace Elvifen.P5.Plugin.Statistic
             {
                 Logger.Debug($"[{_handle} statistic_value( {stat}, {programId}, {calculationOption} {threshold} out ref )", true);
                 var success = LibStat.statistic_value(_handle, stat, programId, calculationOption, threshold, ref result);
-                if (!success) return new StatisticValue { State = -6, Value = -6 };
+                if (!success) return new StatisticValue { State = (int)ValueState.NotAvailable, Value = (int)ValueState.NotAvailable };
             }
             catch (Exception e)
             {
@@ -286,7 +287,7 @@ namespace Elvifen.P5.Plugin.Statistic
 
         public StatisticValue GetValue(int id, int complianceLimit, DateTime day, string mode, Program programId)
         {
-            return new StatisticValue { State = -1, Value = -1 };
+            return new StatisticValue { State = (int)ValueState.NotImplemented, Value = (int)ValueState.NotImplemented };
         }
 
         public List<DateTime> GetDaysWithIndex(int id, int limitForId, int compareMethod, double valueToCompare, string mode, Program programId)
