@@ -4,6 +4,7 @@ using Elvifen.P5.Plugin.Constants;
 using Elvifen.P5.Plugin.FirmwareLib;
 using GALSAREN.Plugin;
 using GALSAREN.Plugin.Statistic;
+using GALSAREN.StatisticTypes.Enums;
 using Newtonsoft.Json.Linq;
 
 namespace Elvifen.P5.Plugin
@@ -51,7 +52,7 @@ namespace Elvifen.P5.Plugin
                     break;
             }
 
-            return new StatisticValue { State = 0, Value = value };
+            return new StatisticValue { State = (int)ValueState.Valid, Value = value };
         }
 
         public static long ToNanoSeconds(TimeSpan span)
