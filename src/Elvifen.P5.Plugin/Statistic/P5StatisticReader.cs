@@ -330,7 +330,7 @@ namespace Elvifen.P5.Plugin.Statistic
 
         public List<string> GetAvailableModes(List<DateTime> dateRange)
         {
-            return new List<string> { "mode_unspecified" };
+            return new List<string> { GALSAREN.StatisticTypes.Constants.ModeUnspecified };
         }
 
         public List<string> GetAvailablePrograms(List<DateTime> dateRange, string mode)
