@@ -13,7 +13,7 @@ using SevenZip;
 
 namespace Elvifen.P5.Plugin.Incidents
 {
-    [PluginMetadata(Version = "1.0.1", InterfaceVersion = 1u, AcceptanceVersion = "1.2")]
+    [PluginMetadata(Version = "1.0.1", InterfaceVersion = 1, AcceptanceVersion = "1.2")]
     [Export(typeof(IIncidentReader))]
     public class IncidentReader : IIncidentReader, IZippedStatistics, IDisposable
     {
@@ -118,7 +118,7 @@ namespace Elvifen.P5.Plugin.Incidents
             }
 
             var json = JObject.Parse(buffer.ToString());
-            return json["alarms"].Select<JToken, Incident>(TypeConverter.GetAlarmIncident).ToList();
+            return json["alarms"].Select(TypeConverter.GetAlarmIncident).ToList();
         }
 
         public IIncidentReader CreateInstance()
